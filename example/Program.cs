@@ -76,12 +76,14 @@ public static class Example {
 		int height = main.levelLayout.Length;
 		char[,] cells = new char[width, height];
 		foreach (BackgroundTileScript tile in UnityEngine.Object.FindObjectsOfType<BackgroundTileScript> ().Where (t => t.gameObject != tilePrefab)) {
+			GridCoordinate cell = Cell (tile);
 			// In TileType order: Normal, NoSpawn, Gap, Blocker.
-			cells[Cell (tile).x, Cell (tile).y] = ".._#"[(int)tile.type];
+			cells[cell.x, cell.y] = ".._#"[(int)tile.type];
 		}
 		foreach (GemScript gem in UnityEngine.Object.FindObjectsOfType<GemScript> ().Where (g => g.gameObject != gemPrefab)) {
+			GridCoordinate cell = Cell (gem);
 			char letter = Main.gemLetters[Array.IndexOf (Main.gemColors, gem.gemColor)];
-			cells[Cell (gem).x, Cell (gem).y] = gem.type == GemScript.gemType.Bolted ? char.ToUpper (letter) : letter;
+			cells[cell.x, cell.y] = gem.type == GemScript.gemType.Bolted ? char.ToUpper (letter) : letter;
 		}
 		return Enumerable.Range (0, height).Select (row => new string (Enumerable.Range (0, width).Select (x => cells[x, height - 1 - row]).ToArray ())).ToArray ();
 	}
