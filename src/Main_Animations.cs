@@ -637,11 +637,11 @@ public partial class Main : MonoBehaviour {
 		}
 
 		// The effect object is destroyed after one second, whether or not its effect has finished.
-		GameObject okaylolthis = Instantiate (explosionEffect, new Vector3(gameObject.transform.position.x,gameObject.transform.position.y,0), transform.rotation) as GameObject;
+		GameObject explosion = Instantiate (explosionEffect, new Vector3(gameObject.transform.position.x,gameObject.transform.position.y,0), transform.rotation) as GameObject;
 		// A plain tween is used rather than a sequence, because the sequence interferes with the
 		// other sequences.
 		gameObject.transform.DOScale(scale, .25f).SetEase (Ease.OutQuart).SetId ("Game_tween"); //the sequence interferes with the other sequences
-		Destroy (okaylolthis, 1f);
+		Destroy (explosion, 1f);
 	}
 	
 	/// <summary>
