@@ -23,18 +23,18 @@ public partial class Main : MonoBehaviour {
 			var gem = targetObject.GetComponent<GemScript>();
 			Color newColor;
 			switch (gem.gemColor) {
-			case "blue": {newColor = usingPaintColor ? (Color)paint_blue : (Color) seaTile_blue;} break;
-			case "red": {newColor = usingPaintColor ? (Color)paint_red : (Color) seaTile_red;} break;
-			case "yellow": {newColor = usingPaintColor ? (Color)paint_yellow : (Color) seaTile_yellow;} break;
-			case "purple": {newColor = usingPaintColor ? (Color)paint_purple : (Color) seaTile_purple;} break;
-			case "green": {newColor = usingPaintColor ? (Color)paint_green : (Color) seaTile_green;} break;
+			case "blue": {newColor = usingPaintColor ? paint_blue : seaTile_blue;} break;
+			case "red": {newColor = usingPaintColor ? paint_red : seaTile_red;} break;
+			case "yellow": {newColor = usingPaintColor ? paint_yellow : seaTile_yellow;} break;
+			case "purple": {newColor = usingPaintColor ? paint_purple : seaTile_purple;} break;
+			case "green": {newColor = usingPaintColor ? paint_green : seaTile_green;} break;
 			// These colours have only one palette, so usingPaintColor has no effect on them. Any
 			// unknown colour string falls back to white.
-			case "emerald": { newColor = (Color) paint_emerald;} break;
-			case "orange": { newColor = (Color) paint_orange;} break;
-			case "violet": { newColor = (Color) paint_violet;} break;
-			case "pink": { newColor = (Color) paint_pink;} break;
-			case "turquoise": { newColor = (Color) seaTile_turquoise;} break;
+			case "emerald": { newColor = paint_emerald;} break;
+			case "orange": { newColor = paint_orange;} break;
+			case "violet": { newColor = paint_violet;} break;
+			case "pink": { newColor = paint_pink;} break;
+			case "turquoise": { newColor = seaTile_turquoise;} break;
 			default: {newColor = Color.white;} break;
 			}
 			Camera.main.DOColor (newColor, .25f).SetEase (Ease.OutQuart);
