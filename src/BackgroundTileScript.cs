@@ -3,7 +3,7 @@ using UnityEngine;
 public class BackgroundTileScript : MonoBehaviour {
 
 	/// <summary>
-	/// Normal is the plain tile and must stay first, since it is read as default(TileType).
+	/// Normal is the plain tile and must stay first, since a new tile keeps the default type.
 	/// </summary>
 	public enum TileType { Normal, NoSpawn, Gap, Blocker }
 

@@ -43,7 +43,7 @@ public partial class Main : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only default-type and NoSpawn background tiles are recoloured; gap and blocker tiles keep
+	/// Only Normal and NoSpawn background tiles are recoloured; gap and blocker tiles keep
 	/// their look.
 	/// </summary>
 	private void ChangeGridBackgroundToColor (ref GameObject[,] backgroundGrid, Color newColor) {
@@ -51,7 +51,7 @@ public partial class Main : MonoBehaviour {
 			for (int y = 0; y <= backgroundGrid.GetUpperBound(1); y++) {
 				if (backgroundGrid[x,y] == null) { continue; }
 
-				if (backgroundGrid[x,y].GetComponent<BackgroundTileScript>().type == default(BackgroundTileScript.TileType) || backgroundGrid[x,y].GetComponent<BackgroundTileScript>().type == BackgroundTileScript.TileType.NoSpawn) {
+				if (backgroundGrid[x,y].GetComponent<BackgroundTileScript>().type == BackgroundTileScript.TileType.Normal || backgroundGrid[x,y].GetComponent<BackgroundTileScript>().type == BackgroundTileScript.TileType.NoSpawn) {
 					SpriteRenderer targetBackground = backgroundGrid[x,y].GetComponent<SpriteRenderer>();
 					// White means no gem colour, so the original green tile sprite is restored.
 					// Any other colour uses the white sprite so the tint shows true.
